@@ -125,8 +125,6 @@ public class AreaManager : MonoBehaviour
 
         //set up text
         areaText.text = manager.currentArea;
-        // spawn is never assigned in this class, so this line depends on it being set elsewhere.
-        playerC.SetStartTile(spawn.position);
     }
 
     /// <summary>
@@ -203,6 +201,5 @@ public class AreaManager : MonoBehaviour
 
         //set up text
         areaText.text = manager.currentArea;
-        playerC.SetStartTile(spawn.position);
     }
 }

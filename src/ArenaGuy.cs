@@ -154,6 +154,7 @@ public class ArenaGuy : MonoBehaviour
             else if(step3)
             {
                 dialogueBox.dialogueText.text = "Arena Master: [Waiting for selection]";
+                arenaManager.ShowSelection();
                 // step3 clears itself after one frame, so the waiting text is written once and
                 // stays until step4 is set from outside.
                 step3 = false;

@@ -22,9 +22,11 @@ public class ArenaManager : MonoBehaviour
     public List<string> topTen;
 
     public void ShowSelection(){
+        arenaPanel.SetActive(true);
     }
 
     public void HideSelection(){
+        arenaPanel.SetActive(false);
     }
 
 }

@@ -9,6 +9,6 @@ public class Leaderboard
     /// <summary>
     /// Decodes the players output into a list of address strings.
     /// </summary>
-    [Parameter("address", "players", 1)]
+    [Parameter("address[]", "players", 1)]
     public List<string> Players { get; set; }
 }

@@ -11,6 +11,9 @@ using Nethereum.Util;
 using Newtonsoft.Json;
 
 using Nethereum.Contracts;
+// System.Numerics also holds a Vector3 and a Quaternion; these are the engine's.
+using Vector3 = UnityEngine.Vector3;
+using Quaternion = UnityEngine.Quaternion;
 
 /// <summary>
 /// Imports a wallet account by typed or QR-scanned address, then checks a signature of msgToVerifiy

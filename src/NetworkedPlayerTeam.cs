@@ -145,7 +145,7 @@ public class NetworkedPlayerTeam : MonoBehaviour, IHasChanged {
         item.GetComponentInChildren<TeamDragHandler>().maxHP = newMon.maxHP;
         item.GetComponentInChildren<TeamDragHandler>().lvlText.text = newMon.level.ToString();
         item.GetComponentInChildren<TeamDragHandler>().healthBar.InitHealth(newMon.curHP, newMon.maxHP);
-        item.GetComponentInChildren<TeamDragHandler>().xpBar.InitHealth(newMon.curHP, newMon.maxHP);
+        item.GetComponentInChildren<TeamDragHandler>().xpBar.InitHealth(newMon.curXP, newMon.maxXP);
 
         item.transform.localScale = new Vector3(1, 1, 1);
 

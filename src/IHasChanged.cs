@@ -1,0 +1,9 @@
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Told by a dragged card once its drag has ended.
+/// </summary>
+public interface IHasChanged : IEventSystemHandler
+{
+    void HasChanged();
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The item store.
+/// </summary>
+public class StoreManager : MonoBehaviour
+{
+}
