@@ -155,12 +155,14 @@ namespace Sfs2X.Entities.Data
         }
 
         public bool ContainsKey(string key) => data.ContainsKey(key);
-        public int GetInt(string key) => Convert.ToInt32(data[key]);
-        public double GetDouble(string key) => Convert.ToDouble(data[key]);
-        public bool GetBool(string key) => Convert.ToBoolean(data[key]);
-        public string GetUtfString(string key) => data.TryGetValue(key, out var v) ? Convert.ToString(v) : null;
-        public int[] GetIntArray(string key) => data[key] as int[] ?? new int[0];
-        public ISFSArray GetSFSArray(string key) => data[key] as ISFSArray ?? new SFSArray(new List<ISFSObject>());
+        // A key that was not sent reads as its type's default.
+        object Get(string key) => data.TryGetValue(key, out var v) ? v : null;
+        public int GetInt(string key) => Convert.ToInt32(Get(key));
+        public double GetDouble(string key) => Convert.ToDouble(Get(key));
+        public bool GetBool(string key) => Convert.ToBoolean(Get(key));
+        public string GetUtfString(string key) => Get(key) == null ? null : Convert.ToString(Get(key));
+        public int[] GetIntArray(string key) => Get(key) as int[] ?? new int[0];
+        public ISFSArray GetSFSArray(string key) => Get(key) as ISFSArray ?? new SFSArray(new List<ISFSObject>());
         public void PutInt(string key, int value) => data[key] = value;
         public void PutBool(string key, bool value) => data[key] = value;
         public void PutUtfString(string key, string value) => data[key] = value;

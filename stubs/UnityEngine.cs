@@ -11,7 +11,13 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name = "";
+        string _name = "";
+        /// <summary>A component's name is its GameObject's.</summary>
+        public string name
+        {
+            get => this is Component c && c.gameObject != null ? c.gameObject.name : _name;
+            set { if (this is Component c && c.gameObject != null) c.gameObject.name = value; else _name = value; }
+        }
         internal bool destroyed;
 
         public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
@@ -72,6 +78,7 @@ namespace UnityEngine
             return c;
         }
         public T GetComponent<T>() => components.Where(c => c).OfType<T>().FirstOrDefault();
+        public Component GetComponent(Type type) => components.FirstOrDefault(c => c && type.IsInstanceOfType(c));
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => Engine.Hierarchy(this).SelectMany(g => g.components).Where(c => c).OfType<T>().ToArray();
         public T GetComponentInParent<T>()
@@ -258,13 +265,17 @@ namespace UnityEngine
             bool was = g.activeInHierarchy;
             g.active = value;
             if (g.asset || !loaded || was == g.activeInHierarchy) return;
-            foreach (var o in Hierarchy(g).Where(o => o.active && (o == g || o.transform.parent.gameObject.activeInHierarchy == value)))
+            foreach (var o in Switched(g))
                 foreach (var mb in o.components.OfType<MonoBehaviour>().ToList())
                 {
                     if (value) Wake(mb);
                     else { if (mb.enabled) Call(mb, "OnDisable"); StopCoroutines(mb); }
                 }
         }
+
+        /// <summary>The object and those below it that follow its active state.</summary>
+        static IEnumerable<GameObject> Switched(GameObject g) =>
+            new[] { g }.Concat(g.transform.children.Where(c => c.gameObject.active).ToList().SelectMany(c => Switched(c.gameObject)));
 
         internal static MethodInfo Method(Type type, string name, int args)
         {
@@ -291,8 +302,14 @@ namespace UnityEngine
             {
                 while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
                 errors.Add(e);
-                Console.WriteLine("Exception: " + e);
+                Report(e);
             }
+        }
+
+        /// <summary>Prints an exception with the frame that threw it.</summary>
+        public static void Report(Exception e)
+        {
+            Console.WriteLine("Exception: " + e.GetType().Name + ": " + e.Message + " " + (e.StackTrace ?? "").Split('\n')[0].Trim());
         }
 
         /// <summary>One frame: Start, Update, coroutines, Invoke, rendering, end of frame, Destroy.</summary>
