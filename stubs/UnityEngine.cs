@@ -211,6 +211,8 @@ namespace UnityEngine
         static List<System.Action> posted = new List<System.Action>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         public static bool loaded;
+        /// <summary>What the cameras render into; nothing is drawn, blits are counted.</summary>
+        public static RenderTexture screen = new RenderTexture();
         public static int frame;
         /// <summary>Exceptions thrown by scripts, printed and kept as the engine's console does.</summary>
         public static List<Exception> errors = new List<Exception>();
@@ -219,7 +221,7 @@ namespace UnityEngine
         public static void Reset()
         {
             objects = new List<GameObject>(); routines = new List<Coroutine>(); invokes.Clear(); doomed.Clear(); posted.Clear();
-            errors = new List<Exception>(); loaded = false; frame = 0;
+            errors = new List<Exception>(); loaded = false; frame = 0; screen = new RenderTexture();
             Time.time = 0; Input.Clear(); Input.touches.Clear(); PlayerPrefs.DeleteAll();
         }
 
@@ -329,7 +331,7 @@ namespace UnityEngine
                 if (i.owner) Call(i.owner, i.method);
             }
             foreach (var mb in Scripts()) if (mb.enabled && Method(mb.GetType(), "OnRenderImage", 2) != null)
-                Call(mb, "OnRenderImage", new RenderTexture(), new RenderTexture());
+                Call(mb, "OnRenderImage", new RenderTexture(), screen);
             foreach (var c in routines.ToList()) if (c.endOfFrame) { c.endOfFrame = false; Advance(c); }
             Input.Clear();
             foreach (var d in doomed.ToList().Where(d => d.at <= Time.time + 1e-4f)) { doomed.Remove(d); Kill(d.obj); }
