@@ -73,6 +73,39 @@ public static class GameScene
 
     static List<T> Many<T>(int count, System.Func<int, T> make) => Enumerable.Range(0, count).Select(make).ToList();
 
+    /// <summary>One action of every other type, for the last placeholder ability.</summary>
+    static IEnumerable<Action> Showcase()
+    {
+        var particles = Obj("Sparks");
+        particles.AddComponent<ParticleSystem>();
+        Engine.MakePrefab(particles);
+        Action Make(Action.ActionType type, Action.TargetObject target) => new Action((int)type) { targetObject = target, totalTime = 0.5f };
+        var flash = Make(Action.ActionType.flash, Action.TargetObject.self);
+        flash.targetColor = new Color(1, 0, 0);
+        flash.flashFadeInTime = flash.flashFadeOutTime = 0.1f;
+        flash.flashPeakHoldTime = 0.2f;
+        var particle = Make(Action.ActionType.particle, Action.TargetObject.self);
+        particle.particleSystem = particles.GetComponent<ParticleSystem>();
+        particle.particleOffset = new Vector2(10, 5);
+        particle.directTowardsOpponent = true;
+        particle.simulationSpace = Action.SimulationSpace.local;
+        var audio = Make(Action.ActionType.audio, Action.TargetObject.self);
+        audio.audioClip = Clip("spark", 0.5f);
+        var animation = Make(Action.ActionType.legacyAnimation, Action.TargetObject.opponent);
+        animation.animationClip = new AnimationClip { name = "jolt", length = 0.5f };
+        var sprites = Make(Action.ActionType.spriteAnimation, Action.TargetObject.opponent);
+        sprites.spriteSheet = Many(4, i => Art("spark" + i));
+        sprites.spriteAnimFPS = 8;
+        sprites.spriteAnimScale = new Vector2(1, 1);
+        sprites.simulationSpace = Action.SimulationSpace.local;
+        var overlay = Make(Action.ActionType.spriteOverlay, Action.TargetObject.background);
+        overlay.overlaySprite = Art("storm");
+        overlay.overlayFadeInTime = overlay.overlayFadeOutTime = 0.1f;
+        overlay.overlaySpeed = 1f;
+        overlay.overlayColor = new Color(0, 0, 1);
+        return new[] { flash, particle, audio, animation, sprites, overlay };
+    }
+
     public static void Build()
     {
         // Placeholder monster data.
@@ -100,8 +133,9 @@ public static class GameScene
             var a = ScriptableObject.CreateInstance<Ability>();
             a.abilityID = i;
             a.abilityName = new[] { "Tackle", "Ember", "Bubble", "Vine", "Spark" }[i];
-            var shake = new Action((int)Action.ActionType.shake) { targetObject = Action.TargetObject.opponent, totalTime = 0.5f, shakeIntensity = 2f };
+            var shake = new Action((int)Action.ActionType.shake) { targetObject = Action.TargetObject.opponent, totalTime = 0.5f, shakeIntensity = 2f, shakeType = Action.ShakeType.both };
             a.actions = new List<Action> { shake };
+            if (i == 4) a.actions.AddRange(Showcase());
             return a;
         });
 
