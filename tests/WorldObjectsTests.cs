@@ -28,11 +28,11 @@ public class WorldObjectsTests
         Assert.Equal(new Vector3(32, 100), npcs[0].transform.position);
         Assert.False(animator.isPlaying);
 
-        game.Run("call 0/NetworkedNPC.interact", "call NPC(Clone)/NetworkedNPC.heal");
+        game.Run("call NPC(Clone)/NetworkedNPC.interact", "call NPC(Clone)/NetworkedNPC.heal");
         Assert.Equal(new[] { "RequestNPCBattle {\"id\":1}", "RequestHeal {}" }, Game.Requests().Skip(Game.Requests().Length - 2));
-        game.Run("server NPCDefeated {\"id\":1,\"defeated\":true}", "call 0/NetworkedNPC.interact");
+        game.Run("server NPCDefeated {\"id\":1,\"defeated\":true}", "call NPC(Clone)/NetworkedNPC.interact");
         Assert.Equal("RequestHeal {}", Game.Requests().Last());
-        game.Run("enter 0/NPCDialog", "call MobileControl.PressContinueButton");
+        game.Run("enter NPC(Clone)/NPCDialog", "call MobileControl.PressContinueButton");
         Assert.Equal("NPC: You already beat me.", game.Get<DialogueBox>().dialogueText.text);
 
         game.Run("call Item(Clone)/NetworkedItem.Collect", "call Item(Clone)/NetworkedItem.Collect");
