@@ -82,9 +82,7 @@ namespace Sfs2X.Core
     public static class SFSEvent
     {
         public const string CONNECTION = "connection";
-        public const string CONNECTION_LOST = "connectionLost";
         public const string LOGIN = "login";
-        public const string LOGIN_ERROR = "loginError";
         public const string EXTENSION_RESPONSE = "extensionResponse";
     }
 }

@@ -32,7 +32,6 @@ namespace UnityEngine
         public override string ToString() => name;
 
         public static void Destroy(Object o, float t = 0f) => Engine.Destroy(o, t);
-        public static void DontDestroyOnLoad(Object o) { }
         public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
@@ -79,8 +78,7 @@ namespace UnityEngine
         }
         public T GetComponent<T>() => components.Where(c => c).OfType<T>().FirstOrDefault();
         public Component GetComponent(Type type) => components.FirstOrDefault(c => c && type.IsInstanceOfType(c));
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
-        public T[] GetComponentsInChildren<T>() => Engine.Hierarchy(this).SelectMany(g => g.components).Where(c => c).OfType<T>().ToArray();
+        public T GetComponentInChildren<T>() => Engine.Hierarchy(this).SelectMany(g => g.components).Where(c => c).OfType<T>().FirstOrDefault();
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)
@@ -110,9 +108,7 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -163,7 +159,6 @@ namespace UnityEngine
         }
         public Vector3 forward => new Vector3(0, 0, 1);
         public Transform parent { get => _parent; set => SetParent(value, true); }
-        public Transform root => _parent == null ? this : _parent.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 

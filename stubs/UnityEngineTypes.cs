@@ -27,7 +27,6 @@ namespace UnityEngine
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta)
         {
             Vector3 d = target - current;
@@ -107,7 +106,6 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         public static readonly List<Touch> touches = new List<Touch>();
-        public static int touchCount => touches.Count;
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static Touch GetTouch(int index) => touches[index];
         public static void PressKey(KeyCode key) => down.Add(key);
@@ -124,7 +122,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }
 
     /// <summary>The engine's key-value store, kept in memory for the run.</summary>
