@@ -72,7 +72,7 @@ public class MusicManager : MonoBehaviour
     public void changeVolume()
     {
         lobbyMusicSource.volume = maxMusicVolume;
-        battleMusicSource.volume = maxAbilityVolume;
+        battleMusicSource.volume = maxMusicVolume;
         transitionSource.volume = maxMusicVolume;
         mscSource.volume = maxAbilityVolume;
         UI.volume = maxAbilityVolume;

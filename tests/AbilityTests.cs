@@ -5,19 +5,10 @@ using Xunit;
 
 public class AbilityTests
 {
-    static Game Battle()
-    {
-        var game = new Game();
-        game.Run("server StartBattle {\"trainer\":\"Brock\"}",
-            "server SetupBattle {\"mid\":1,\"level\":5,\"me\":true,\"umid\":11,\"abs\":[4],\"hp\":40,\"maxHP\":40,\"curXP\":0,\"maxXP\":100}",
-            "server SetupBattle {\"mid\":10,\"level\":6,\"me\":false,\"abs\":[0],\"hp\":30,\"maxHP\":30}");
-        return game;
-    }
-
     [Fact]
     public void EveryActionTypePlaysOnTheTurnsSidesThenTheCallbackRuns()
     {
-        var game = Battle();
+        var game = BattleTests.Battle();
         var stage = game.Get<AbilityManager>();
         var ui = game.Get<BattleUI>();
         game.Run("server DoAbility {\"ability\":4,\"me\":true,\"dmg\":12,\"effectiveness\":1.0}", "frames 15");

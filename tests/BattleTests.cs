@@ -4,7 +4,7 @@ using Xunit;
 
 public class BattleTests
 {
-    static Game Battle(int curXP = 90)
+    internal static Game Battle(int curXP = 90)
     {
         var game = new Game();
         game.Run("server GetTeam " + Game.Monsters((1, 11, 40, 40, 5), (7, 13, 25, 50, 7)),

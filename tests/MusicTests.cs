@@ -35,5 +35,6 @@ public class MusicTests
 
         game.Run("call MusicManager.FadeIntoMMO", "frames 1", "call MusicManager.changeVolume");
         Assert.Equal(("mmoMusic", 0.08f, 0.05f), (music.lobbyMusicSource.clip.name, music.lobbyMusicSource.volume, music.UI.volume));
+        Assert.Equal(0.08f, music.battleMusicSource.volume);
     }
 }
