@@ -21,17 +21,17 @@ public class AccountTests
         var game = new Game();
         var save = game.Get<SaveGameManager>();
         Assert.Equal("NO ACCOUNT", save.slot2.text);
-        var first = Signed("ChainMonsters");
+        var first = Signed(game.Get<MobileAccountControl>().msgToVerifiy);
         Import(game, first.address, first.signature);
         Assert.Equal(first.address, save.slot2.text);
         Assert.Equal("NO ACCOUNT", save.slot3.text);
         Assert.Equal("", game.Get<InputField>("PublicKey/InputField").text);
 
-        var second = Signed("ChainMonsters");
+        var second = Signed(game.Get<MobileAccountControl>().msgToVerifiy);
         Import(game, second.address.ToLower(), second.signature);
         Assert.Equal(second.address.ToLower(), save.slot3.text);
 
-        var third = Signed("ChainMonsters");
+        var third = Signed(game.Get<MobileAccountControl>().msgToVerifiy);
         string output = Import(game, third.address, third.signature);
         Assert.Contains("error: All slots are in use", output);
         Assert.Equal(first.address, PlayerPrefs.GetString("account2"));
@@ -41,8 +41,8 @@ public class AccountTests
     public void WrongOrMalformedSignatureAndEmptyAddressShowErrors()
     {
         var game = new Game();
-        var owner = Signed("ChainMonsters");
-        var other = Signed("ChainMonsters");
+        var owner = Signed(game.Get<MobileAccountControl>().msgToVerifiy);
+        var other = Signed(game.Get<MobileAccountControl>().msgToVerifiy);
         Assert.Contains("error: Signature did not match", Import(game, owner.address, other.signature));
         Assert.Contains("error: Signature did not match", Import(game, owner.address, "0x1234"));
         Assert.Equal("NO ACCOUNT", game.Get<SaveGameManager>().slot2.text);
