@@ -120,7 +120,6 @@ namespace Sfs2X.Entities.Data
         ISFSArray GetSFSArray(string key);
         void PutInt(string key, int value);
         void PutBool(string key, bool value);
-        void PutUtfString(string key, string value);
         void PutIntArray(string key, int[] value);
         string ToJson();
     }
@@ -135,7 +134,6 @@ namespace Sfs2X.Entities.Data
     {
         readonly Dictionary<string, object> data = new Dictionary<string, object>();
 
-        public static SFSObject NewInstance() => new SFSObject();
 
         /// <summary>Builds an object from JSON: numbers, strings, booleans, arrays and objects.</summary>
         public static ISFSObject NewFromJsonData(string json) => FromToken(JObject.Parse(json));
@@ -163,7 +161,6 @@ namespace Sfs2X.Entities.Data
         public ISFSArray GetSFSArray(string key) => Get(key) as ISFSArray ?? new SFSArray(new List<ISFSObject>());
         public void PutInt(string key, int value) => data[key] = value;
         public void PutBool(string key, bool value) => data[key] = value;
-        public void PutUtfString(string key, string value) => data[key] = value;
         public void PutIntArray(string key, int[] value) => data[key] = value;
         public string ToJson() => JsonConvert.SerializeObject(data.ToDictionary(d => d.Key, d => d.Value is SFSObject o ? JsonConvert.DeserializeObject(o.ToJson()) : d.Value));
     }

@@ -57,6 +57,9 @@ public class BattleTests
         game.Run("frames 200");
         Assert.Equal(("Waiting for network...", 150f), (ui.statusText.text, ui.xpBar.maxXP));
 
+        game.Run("server SetNewMonster {\"mid\":12,\"hp\":35,\"maxHP\":35,\"me\":false,\"level\":6,\"abs\":[0]}", "server SetTimer {\"time\":\"0:25\"}");
+        Assert.Equal(("Enemy sent Monster12 into battle!", "HP 35/35", "0:25", 13), (ui.statusText.text, ui.eMonHP.text, ui.timerText.text, ui.curUmid));
+        Assert.Equal(2, ui.battle.enemyMonsters.Count);
         game.Run("server TryCatchMonster {\"item\":\"Orb\",\"effect\":1}");
         Assert.Equal("You threw a Orb!", ui.statusText.text);
         game.Run("frames 100", "server GameOver {\"reason\":4}");
