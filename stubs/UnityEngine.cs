@@ -113,18 +113,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        [SerializeField] bool _enabled = true;
-        public bool enabled
-        {
-            get => _enabled;
-            set
-            {
-                if (_enabled == value) return;
-                _enabled = value;
-                if (this is MonoBehaviour mb && gameObject.activeInHierarchy && !gameObject.asset)
-                    Engine.Call(mb, value ? "OnEnable" : "OnDisable");
-            }
-        }
+        public bool enabled = true;
     }
 
     public class MonoBehaviour : Behaviour
@@ -419,7 +408,6 @@ namespace UnityEngine
         internal static T Instantiate<T>(T original) where T : Object
         {
             GameObject root = original is GameObject g ? g : (original as Component)?.gameObject;
-            if (root == null) return (T)Copy(original, new Dictionary<Object, Object>());
             var map = new Dictionary<Object, Object>();
             GameObject clone = CloneTree(root, null, map);
             clone.name = root.name + "(Clone)";
@@ -470,14 +458,6 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
                         f.SetValue(dst, Remap(f.GetValue(src), map));
-        }
-
-        static Object Copy(Object o, Dictionary<Object, Object> map)
-        {
-            var copy = (Object)Activator.CreateInstance(o.GetType(), true);
-            CopyFields(o, copy, map);
-            copy.name = o.name + "(Clone)";
-            return copy;
         }
 
         static object Remap(object value, Dictionary<Object, Object> map)
