@@ -41,7 +41,7 @@ namespace UnityEngine
             return clone;
         }
         public static T FindObjectOfType<T>() where T : Object =>
-            Engine.Scene().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault(c => c);
+            Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault(c => c);
     }
 
     public sealed class GameObject : Object
@@ -89,7 +89,7 @@ namespace UnityEngine
             return default;
         }
 
-        public static GameObject FindWithTag(string tag) => Engine.Scene().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
+        public static GameObject FindWithTag(string tag) => Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
 
         /// <summary>Calls the named method on every script of this object, as the engine does.</summary>
         public void SendMessage(string methodName, object value = null)
@@ -209,8 +209,7 @@ namespace UnityEngine
             Time.time = 0; Input.Clear(); Input.touches.Clear(); PlayerPrefs.DeleteAll();
         }
 
-        internal static IEnumerable<GameObject> Scene() => objects.Where(g => g).ToList();
-        public static IEnumerable<GameObject> AllObjects() => Scene();
+        public static IEnumerable<GameObject> AllObjects() => objects.Where(g => g).ToList();
         internal static void Register(GameObject g) => objects.Add(g);
         internal static IEnumerable<GameObject> Hierarchy(GameObject g) =>
             new[] { g }.Concat(g.transform.children.ToList().SelectMany(c => Hierarchy(c.gameObject)));
@@ -226,7 +225,7 @@ namespace UnityEngine
         public static void Load()
         {
             loaded = true;
-            foreach (var g in Scene().Where(g => g.activeInHierarchy))
+            foreach (var g in AllObjects().Where(g => g.activeInHierarchy))
                 foreach (var mb in g.components.OfType<MonoBehaviour>().ToList()) Wake(mb);
         }
 
@@ -322,7 +321,7 @@ namespace UnityEngine
         }
 
         static List<MonoBehaviour> Scripts() =>
-            Scene().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+            AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 
         static bool Ready(Coroutine c) =>
             c.waitFor != null ? c.waitFor.done : c.steppedFrame < frame && Time.time + 1e-4f >= c.resumeAt;
@@ -384,7 +383,7 @@ namespace UnityEngine
             if (o is GameObject g)
             {
                 if (g.activeInHierarchy && !g.asset)
-                    foreach (var mb in Hierarchy(g).SelectMany(x => x.components.OfType<MonoBehaviour>()).Where(mb => mb.enabled).ToList()) Call(mb, "OnDisable");
+                    foreach (var mb in Switched(g).SelectMany(x => x.components.OfType<MonoBehaviour>()).Where(mb => mb.enabled).ToList()) Call(mb, "OnDisable");
                 g.transform.SetParent(null);
                 foreach (var x in Hierarchy(g).ToList())
                 {
