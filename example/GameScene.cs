@@ -410,8 +410,8 @@ public static class GameScene
 
         // Team cards and the two team screens.
         var card = Obj("TeamCard");
-        card.AddComponent<TeamSlot>().image = card.AddComponent<Image>();
         var handler = Add<TeamDragHandler>("Card", card.transform);
+        card.AddComponent<TeamSlot>().image = handler.gameObject.AddComponent<Image>();
         handler.lvlText = Txt("Level", handler.transform);
         handler.healthBar = Bar("Health", handler.transform);
         handler.xpBar = Bar("XP", handler.transform);

@@ -28,6 +28,7 @@ public class Session
         WebPage.Account = account;
         GameScene.Build();
         Engine.Load();
+        Engine.Step();
     }
 
     static readonly Assembly[] assemblies = { typeof(GameScene).Assembly, typeof(GameManager).Assembly, typeof(GameObject).Assembly };

@@ -212,7 +212,10 @@ public class BattleUI : MonoBehaviour
         if (myPlayer)
             SetHealth(System.Math.Max(0, eHP - dmg), eMaxHP, false);
         else
+        {
             SetHealth(System.Math.Max(0, pHP - dmg), pMaxHP, true);
+            backpack.ModifyMonster(curUmid, pHP);
+        }
 
         statusText.text = dmg + " damage.";
         if (effectiveness > 1)

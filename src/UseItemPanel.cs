@@ -68,6 +68,7 @@ public class UseItemPanel : MonoBehaviour
             s.hp = r.curHP;
             s.maxHp = r.maxHP;
             s.level = r.level;
+            s.shiny = r.shiny;
             // Types come from the species prefab at MID-1.
             s.typeOne = manager.monsterIndex.monsterPrefabs[r.MID - 1].GetComponent<Monster>().typeOne;
             s.typeTwo = manager.monsterIndex.monsterPrefabs[r.MID - 1].GetComponent<Monster>().typeTwo;

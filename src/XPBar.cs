@@ -72,8 +72,7 @@ public class XPBar : MonoBehaviour
             while (XP < counter)
             {
                 
-                XP += (Time.deltaTime * animMult);
-                counter -= (Time.deltaTime * animMult);
+                XP = System.Math.Min(XP + Time.deltaTime * animMult, counter);
                 xpBar.rectTransform.sizeDelta = new Vector2(XP * multiplier, xpBar.rectTransform.rect.height);
                 yield return null;
 

@@ -48,8 +48,9 @@ public class BattleTests
         game.Run("frames 100");
         Assert.Equal("SendReady {}", Game.Requests().Last());
 
-        game.Run("server UseItem {\"item\":\"Potion\",\"me\":true,\"effect\":20,\"umid\":13,\"target\":\"Monster7\"}");
-        Assert.Equal(("HP 45/50", 45), (ui.pMonHP.text, ui.backpack.slots[1].hp));
+        game.Run("server DoAbility {\"ability\":0,\"me\":false,\"dmg\":12,\"effectiveness\":1.0}", "frames 40",
+            "server UseItem {\"item\":\"Potion\",\"me\":true,\"effect\":20,\"umid\":13,\"target\":\"Monster7\"}");
+        Assert.Equal(("HP 33/50", 33), (ui.pMonHP.text, ui.backpack.slots[1].hp));
         Assert.Equal("heal", ui.battle.musicManager.mscSource.clip.name);
 
         game.Run("server DefeatMonster {\"meWon\":true,\"exp\":30,\"matchOver\":false}", "frames 20");
@@ -114,7 +115,7 @@ public class BattleTests
         Assert.Contains(ui.battle.musicManager.ballDestroyedSound, ui.battle.musicManager.mscSource.oneShots);
 
         game.Run("server DefeatMonster {\"meWon\":true,\"exp\":20,\"matchOver\":true}", "frames 100");
-        Assert.Equal(100f, ui.xpBar.maxXP);
+        Assert.Equal((100f, 30f), (ui.xpBar.maxXP, ui.xpBar.XP));
         Assert.Equal("You won the battle!", ui.statusText.text);
         game.Run("frames 125");
         Assert.False(ui.battle.battleScreen.activeSelf);
@@ -149,7 +150,7 @@ public class BattleTests
     public void ItemIsUsedOnTheChosenTeamMonster()
     {
         var game = new Game();
-        game.Run("server GetTeam {\"monsters\":[{\"MID\":1,\"UMID\":11,\"curHP\":10,\"maxHP\":40,\"level\":5},{\"MID\":7,\"UMID\":13,\"curHP\":5,\"maxHP\":50,\"level\":7,\"offchain\":true}]}",
+        game.Run("server GetTeam {\"monsters\":[{\"MID\":1,\"UMID\":11,\"curHP\":10,\"maxHP\":40,\"level\":5},{\"MID\":7,\"UMID\":13,\"curHP\":5,\"maxHP\":50,\"level\":7,\"offchain\":true,\"shiny\":true}]}",
             "call UseItemPanel.SetupBackpack", "call UseItemPanel.Open 1");
         var panel = game.Get<UseItemPanel>();
         Assert.True(panel.gameObject.activeSelf);
@@ -157,6 +158,6 @@ public class BattleTests
         Assert.False(panel.confirmBtn.interactable);
         game.Run("call UseItemPanel.SelectMonster 1", "call UseItemPanel.ConfirmMonster");
         Assert.Equal("UseItemInventory {\"item\":1,\"umid\":13,\"offchain\":true}", Game.Requests().Last());
-        Assert.Equal("Monster7", panel.slots[1].nameText.text);
+        Assert.Equal(("Monster7", "shinyFront7"), (panel.slots[1].nameText.text, panel.slots[1].sprite.sprite.name));
     }
 }

@@ -18,7 +18,6 @@ public class Game
     public Game(string account = Session.DefaultAccount, bool login = true)
     {
         Session = new Session(account);
-        Run("frames 1");
         if (login) Run("server LoginMMO {\"area\":1,\"name\":\"Ash\"}");
     }
 

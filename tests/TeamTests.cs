@@ -22,7 +22,7 @@ public class TeamTests
         var game = Editor();
         Assert.Equal(new[] { 11, 13, 15 }, new[] { 0, 1, 2 }.Select(i => CardIn(game, "TeamSlot" + i)));
         Assert.Equal(5, game.Get<TeamManager>().tempMons.Count);
-        Assert.Equal("7", game.Get<TeamDragHandler>("TeamSlot1/Card/TeamDragHandler").lvlText.text);
+        Assert.Equal(("7", "front7"), (game.Get<TeamDragHandler>("TeamSlot1/Card/TeamDragHandler").lvlText.text, game.Get<UnityEngine.UI.Image>("TeamSlot1/Card/Image").sprite.name));
 
         // Monster 12 onto the empty fourth slot, then the fourth slot's card onto the first slot.
         game.Run("call Available/1/Card/TeamDragHandler.OnBeginDrag 0,0", "call TeamSlot3/TeamSlot.OnDrop 0,0", "call TeamSlot3/Card/TeamDragHandler.OnEndDrag 0,0");
