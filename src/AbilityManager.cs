@@ -147,6 +147,9 @@ public class AbilityManager : MonoBehaviour
 
         isExecutingAbility = true;
         QueueActions();
+        // An ability with no actions starts no coroutine, so it finishes here.
+        if (ability.actions.Count == 0)
+            OnActionExecuted();
 
         return true;
     }
@@ -468,7 +471,7 @@ public class AbilityManager : MonoBehaviour
     private void OnActionExecuted()
     {
         totalActionExecuted++;
-        if (totalActionExecuted == ability.actions.Count)
+        if (totalActionExecuted >= ability.actions.Count)
         {
             Debug.Log("OnAbilityExecuted");
             // The busy flag is cleared before the callback so it can start the next ability at

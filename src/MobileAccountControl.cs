@@ -205,7 +205,7 @@ public class MobileAccountControl : MonoBehaviour
         catch (Exception)
         {
             // A malformed signature throws, and a failed recovery can yield null. Both become "",
-            // which never equals a non-empty address, so they fall through to the mismatch error.
+            // which is never taken as a match, so they fall through to the mismatch error.
             hashFromSig = "";
         }
         if (hashFromSig == null)
@@ -213,7 +213,7 @@ public class MobileAccountControl : MonoBehaviour
             hashFromSig = "";
         }
 
-        if (providedAddress.ToLower() == (hashFromSig.ToLower()))
+        if (hashFromSig != "" && providedAddress.ToLower() == (hashFromSig.ToLower()))
         {
             Debug.Log("account successfully verified!");
             // Free slots are found by their label text, not by stored data. Slot 2 is filled

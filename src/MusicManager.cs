@@ -63,9 +63,7 @@ public class MusicManager : MonoBehaviour
 
     public void FadeIntoBattle()
     {
-        // Each fade cancels every running coroutine, including XPPitch, which then never resets
-        // pitch or loop.
-        StopAllCoroutines();
+        StopFades();
         StartCoroutine("FadeBattle");
     }
 
@@ -80,7 +78,7 @@ public class MusicManager : MonoBehaviour
 
     public void FadeIntoMMO()
     {
-        StopAllCoroutines();
+        StopFades();
         StartCoroutine("FadeMMO");
     }
 
@@ -134,7 +132,7 @@ public class MusicManager : MonoBehaviour
 
     public void FadeIntoLobby()
     {
-        StopAllCoroutines();
+        StopFades();
         battleMusicSource.Stop();
         lobbyMusicSource.clip = lobbyMusic;
         lobbyMusicSource.volume = maxMusicVolume;
@@ -143,13 +141,13 @@ public class MusicManager : MonoBehaviour
 
     public void FadeIntoMatchmaking()
     {
-        StopAllCoroutines();
+        StopFades();
         StartCoroutine(FadeWithTransition(lobbyMusicSource, lobbyMusicSource));
     }
 
     public void FadeOutLobby()
     {
-        StopAllCoroutines();
+        StopFades();
         StartCoroutine(FadeMusic(lobbyMusicSource, mscSource));
     }
 
@@ -198,6 +196,22 @@ public class MusicManager : MonoBehaviour
         mscSource.PlayOneShot(pickupItemSound);
     }
 
+    /// <summary>
+    /// Stops every coroutine. XPPitch, the only one that loops mscSource, is among them, so its
+    /// sound is stopped and the source reset here as XPPitch would.
+    /// </summary>
+    private void StopFades()
+    {
+        StopAllCoroutines();
+        if (mscSource.loop)
+        {
+            xpGain = false;
+            mscSource.Stop();
+            mscSource.loop = false;
+            mscSource.pitch = 1f;
+        }
+    }
+
     private IEnumerator XPPitch()
     {
         mscSource.pitch = 1f;
@@ -210,9 +224,9 @@ public class MusicManager : MonoBehaviour
         while (xpGain)
         {
             timeGone += Time.deltaTime;
-            // Pitch rises by 0.005 per frame with no upper bound. For example, 60 frames take it
-            // from 1.0 to 1.3.
-            mscSource.pitch += 0.005f;
+            // Pitch rises by 0.005 per frame up to maxXPPitch. For example, 40 frames take it
+            // from 1.0 to 1.2.
+            mscSource.pitch = System.Math.Min(mscSource.pitch + 0.005f, maxXPPitch);
             yield return new WaitForEndOfFrame();
         }
 

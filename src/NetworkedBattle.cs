@@ -358,7 +358,7 @@ public class NetworkedBattle : MonoBehaviour {
 
 
 
-        battleManager.enemyCount = myMonsters.Count;
+        battleManager.enemyCount = enemyMonsters.Count;
 
         battleManager.isTrainer = true;
         battleManager.enemySprite.sprite = trainerSprite;

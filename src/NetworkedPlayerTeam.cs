@@ -68,14 +68,18 @@ public class NetworkedPlayerTeam : MonoBehaviour, IHasChanged {
     }
 
     /// <summary>
-    /// Rebuilds the slot items from manager.teamMonsters, destroying the previous temporary items
-    /// first.
+    /// Rebuilds the slot items from manager.teamMonsters, destroying the previous items and the
+    /// cards they put into the slots first.
     /// </summary>
     public void HasLoadedMonsters() {
         Debug.Log("has loaded monsters");
 
         for(int i = 0; i < tempMons.Count; i++) {
             Destroy(tempMons[i].gameObject);
+            // The item's first child was moved into slot i, so it is destroyed there.
+            if (teamSlots[i].childCount > 0) {
+                Destroy(teamSlots[i].GetChild(0).gameObject);
+            }
         }
 
         tempMons.Clear();

@@ -72,17 +72,17 @@ public class TrainerManager : MonoBehaviour
             GameObject newTrainer = Instantiate(trainerPrefabs[0]);
             newTrainer.GetComponent<OtherTrainer>().data = trainerData;
 
-            // Positions are handed out in order and never reused, so more trainers than markers
-            // throws. Trainers in other areas keep the prefab's position.
+            // Positions are handed out in order, starting again at the first marker after the
+            // last. Trainers in other areas keep the prefab's position.
             if (newTrainer.GetComponent<OtherTrainer>().data.CurrArea == 1)
             {
                 newTrainer.transform.position = trainerPositionsArea1[curPosIndexArea1].transform.position;
-                curPosIndexArea1++;
+                curPosIndexArea1 = (curPosIndexArea1 + 1) % maxPositionsArea1;
             }
             else if (newTrainer.GetComponent<OtherTrainer>().data.CurrArea == 2)
             {
                 newTrainer.transform.position = trainerPositionsArea2[curPosIndexArea2].transform.position;
-                curPosIndexArea2++;
+                curPosIndexArea2 = (curPosIndexArea2 + 1) % maxPositionsArea2;
             }
 
             Debug.Log(trainerData.Username + " added");

@@ -84,7 +84,9 @@ public class XPBar : MonoBehaviour
                     yield return new WaitForSeconds(0.2f);
                     battleUI.battle.musicManager.PlayLevelUp();
                     battleUI.statusText.text = "Your monster gained one level!";
-                    counter -= newValue;
+                    // The XP past the old maximum carries over into the new level.
+                    newVal -= maxXP;
+                    counter = newVal;
                     XP = 0;
                     maxXP = maxXP * 1.5f;
                     multiplier = maxWidth / maxXP;

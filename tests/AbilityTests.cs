@@ -47,6 +47,12 @@ public class AbilityTests
         Assert.Equal("actionClip", stage.playerAnimation.playing);
         game.Run("frames 30");
         Assert.Equal("HP 28/40", ui.pMonHP.text);
+
+        // An ability with no actions finishes at once, and the next one still plays.
+        ui.monsterIndex.monsterAbilities[0].actions.Clear();
+        game.Run("server DoAbility {\"ability\":0,\"me\":true,\"dmg\":5,\"effectiveness\":1.0}", "frames 30");
+        Assert.Equal("HP 13/30", ui.eMonHP.text);
+        Assert.True(stage.ExecuteAbility(ui.monsterIndex.monsterAbilities[4], null, true));
     }
 
     [Fact]

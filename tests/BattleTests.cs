@@ -56,7 +56,7 @@ public class BattleTests
         game.Run("server DefeatMonster {\"meWon\":true,\"exp\":30,\"matchOver\":false}", "frames 20");
         Assert.Equal("Your monster gained one level!", ui.statusText.text);
         game.Run("frames 200");
-        Assert.Equal(("Waiting for network...", 150f), (ui.statusText.text, ui.xpBar.maxXP));
+        Assert.Equal(("Waiting for network...", 150f, 20f), (ui.statusText.text, ui.xpBar.maxXP, ui.xpBar.XP));
 
         game.Run("server SetNewMonster {\"mid\":12,\"hp\":35,\"maxHP\":35,\"me\":false,\"level\":6,\"abs\":[0]}", "server SetTimer {\"time\":\"0:25\"}");
         Assert.Equal(("Enemy sent Monster12 into battle!", "HP 35/35", "0:25", 13), (ui.statusText.text, ui.eMonHP.text, ui.timerText.text, ui.curUmid));

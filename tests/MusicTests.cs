@@ -13,6 +13,8 @@ public class MusicTests
         Assert.InRange(music.mscSource.pitch, 1.045f, 1.06f);
         game.Run("call MusicManager.StopXPSound false", "frames 2");
         Assert.Equal((1f, false, false), (music.mscSource.pitch, music.mscSource.loop, music.mscSource.isPlaying));
+        game.Run("call MusicManager.StartXPSound", "frames 10", "call MusicManager.FadeIntoBattle");
+        Assert.Equal((1f, false, false), (music.mscSource.pitch, music.mscSource.loop, music.mscSource.isPlaying));
 
         game.Run("call MusicManager.FadeIntoBattle", "frames 20");
         Assert.True(music.transitionSource.isPlaying && !music.battleMusicSource.isPlaying);

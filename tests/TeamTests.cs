@@ -95,8 +95,13 @@ public class TeamTests
         Assert.Equal(600f, first.xpBar.bar.rectTransform.sizeDelta.x);
         Assert.Equal(150f, game.Get<TeamDragHandler>("OtherTeamSlots/Slot1/Card/TeamDragHandler").healthBar.bar.rectTransform.sizeDelta.x);
 
+        // A second team shown in the open view replaces the first.
+        game.Run("call NetworkedPlayerTeam.Show 43 Brock", "server GetTeamOfPlayer " + Game.Monsters((3, 81, 40, 40, 5)));
+        Assert.Equal((1, 81), (game.Get<Transform>("OtherTeamSlots/Slot0/Transform").childCount, game.Get<TeamDragHandler>("OtherTeamSlots/Slot0/Card/TeamDragHandler").umid));
+        Assert.Equal(0, game.Get<Transform>("OtherTeamSlots/Slot1/Transform").childCount);
+
         game.Run("call NetworkedPlayerTeam.ChallengePlayer");
-        Assert.Equal("ChallengePlayer {\"uid\":42}", Game.Requests().Last());
+        Assert.Equal("ChallengePlayer {\"uid\":43}", Game.Requests().Last());
         game.Run("call OtherTeam/GameObject.SetActive false", "frames 1");
         Assert.Equal(0, game.Get<Transform>("OtherTeamSlots/Slot0/Transform").childCount);
         Assert.Equal("GetTeam {}", Game.Requests().Last());

@@ -64,5 +64,8 @@ public class WorldObjectsTests
 
         game.Run(Trainer("0xa2", 1), Trainer("0xa1", 2), "frames 1");
         Assert.Equal(new[] { "0xa2", "0xb1", "0xc1" }, trainers.otherTrainers.Select(t => t.GetComponent<OtherTrainer>().data.Owner));
+        // After the last marker the first one, freed by 0xa1, is handed out again.
+        game.Run(Trainer("0xa3", 1));
+        Assert.Equal(new Vector3(50, 50), trainers.otherTrainers.Last().transform.position);
     }
 }
