@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class BattleManager : MonoBehaviour
 {
-    private MonsterIndex monsterDex;
+    private MonsterIndex monsterIndex;
     private PlayerController player;
     public GameManager manager;
     private SaveGameManager saveGameManager;
@@ -56,7 +56,7 @@ public class BattleManager : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        monsterDex = FindObjectOfType<MonsterIndex>();
+        monsterIndex = FindObjectOfType<MonsterIndex>();
         player = FindObjectOfType<PlayerController>();
         manager = FindObjectOfType<GameManager>();
         saveGameManager = FindObjectOfType<SaveGameManager>();

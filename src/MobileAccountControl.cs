@@ -175,11 +175,11 @@ public class MobileAccountControl : MonoBehaviour
     /// </summary>
     public void ContinueInputPublicKey()
     {
-        string inputed = InputPublicKey.text;
+        string input = InputPublicKey.text;
 
-        if (inputed != null && !inputed.Equals(""))
+        if (input != null && !input.Equals(""))
         {
-            providedAddress = inputed;
+            providedAddress = input;
 
         }
         else

@@ -30,9 +30,9 @@ public class MonsterDex : MonoBehaviour
         int curPosY = 3246;
 
         // The grid has 31 rows of 5, room for 155 slots, but the loop stops after 151 slots.
-        int totalOverNine = 31;
+        int totalRows = 31;
 
-        for (int i = 0; i < totalOverNine; i++)
+        for (int i = 0; i < totalRows; i++)
         {
             // Rows are 224 units apart, going downward from y 3246; columns are 224 apart, going
             // right from x -448.

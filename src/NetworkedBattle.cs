@@ -340,10 +340,10 @@ public class NetworkedBattle : MonoBehaviour {
         battleUI.playerPanel.SetActive(false);
 
         //add monsters to each battle manager
-        int num = UnityEngine.Random.Range(0, 4);
+        int battleground = UnityEngine.Random.Range(0, 4);
 
         for (int i = 0; i < safeAreas.Count; i++) {
-            safeAreas[i].sprite = battleUI.monsterIndex.battlegroundSprites[num];
+            safeAreas[i].sprite = battleUI.monsterIndex.battlegroundSprites[battleground];
         }
 
         for (int i = 0; i < enemyMonsters.Count; i++) {

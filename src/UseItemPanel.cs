@@ -61,19 +61,19 @@ public class UseItemPanel : MonoBehaviour
         for(int i=0;i<manager.teamMonsters.Count;i++)
         {
             slots[i].gameObject.SetActive(true);
-            TeamMonster r = manager.teamMonsters[i].GetComponent<TeamMonster>();
-            BackpackSlot s = slots[i];
-            s.umid = r.UMID;
-            s.mid = r.MID;
-            s.hp = r.curHP;
-            s.maxHp = r.maxHP;
-            s.level = r.level;
-            s.shiny = r.shiny;
+            TeamMonster tempMon = manager.teamMonsters[i].GetComponent<TeamMonster>();
+            BackpackSlot tempSlot = slots[i];
+            tempSlot.umid = tempMon.UMID;
+            tempSlot.mid = tempMon.MID;
+            tempSlot.hp = tempMon.curHP;
+            tempSlot.maxHp = tempMon.maxHP;
+            tempSlot.level = tempMon.level;
+            tempSlot.shiny = tempMon.shiny;
             // Types come from the species prefab at MID-1.
-            s.typeOne = manager.monsterIndex.monsterPrefabs[r.MID - 1].GetComponent<Monster>().typeOne;
-            s.typeTwo = manager.monsterIndex.monsterPrefabs[r.MID - 1].GetComponent<Monster>().typeTwo;
-            s.offchain = r.offchain;
-            s.Setup();
+            tempSlot.typeOne = manager.monsterIndex.monsterPrefabs[tempMon.MID - 1].GetComponent<Monster>().typeOne;
+            tempSlot.typeTwo = manager.monsterIndex.monsterPrefabs[tempMon.MID - 1].GetComponent<Monster>().typeTwo;
+            tempSlot.offchain = tempMon.offchain;
+            tempSlot.Setup();
         }
     }
 

@@ -18,10 +18,10 @@ public class XPBar : MonoBehaviour
 
     private float startWidth;
     
-    public void InitXP(float currHP, float maxHP)
+    public void InitXP(float currXP, float fullXP)
     {
-        XP = currHP;
-        maxXP = maxHP;
+        XP = currXP;
+        maxXP = fullXP;
         startWidth = 625;
         maxWidth = startWidth;
         // Zero maxXP shows an empty bar and avoids dividing by zero.
