@@ -43,9 +43,9 @@ public class NetworkedPlayerTeam : MonoBehaviour, IHasChanged {
 
         UMIDs.Clear();
 
-        // Arrays are fixed at 6, so more than six team slots would overflow them.
-        int[] umids = new int[6];
-        int[] pos = new int[6];
+        // Arrays hold maxTeamSlots entries, so more team slots than that would overflow them.
+        int[] umids = new int[maxTeamSlots];
+        int[] pos = new int[maxTeamSlots];
 
         for (int i = 0; i < teamSlots.Count; i++) {
             if (teamSlots[i].childCount > 0) {

@@ -46,11 +46,11 @@ public class TeamManager : MonoBehaviour, IHasChanged
     public void SetTeam()
     {
         UMIDs.Clear();
-        // Both arrays are fixed at six entries, so teamSlots must not hold more than six slots.
-        // Empty slots send -1. For example, monsters only in slots 0 and 2 give asInt {u0, -1, u2,
-        // -1, -1, -1} and slotsInt {0..5}.
-        int[] asInt = new int[6];
-        int[] slotsInt = new int[6];
+        // Both arrays hold maxTeamSlots entries, so teamSlots must not hold more slots than that.
+        // Empty slots send -1. For example, monsters only in slots 0 and 2 give umids {u0, -1, u2,
+        // -1, -1, -1} and pos {0..5}.
+        int[] umids = new int[maxTeamSlots];
+        int[] pos = new int[maxTeamSlots];
         for(int i = 0; i < teamSlots.Count; i++)
         {
             if (teamSlots[i].childCount > 0)
@@ -63,12 +63,12 @@ public class TeamManager : MonoBehaviour, IHasChanged
             {
                 UMIDs.Add(-1);
             }
-            asInt[i] = UMIDs[i];
-            slotsInt[i] = i;
-            Debug.Log("team member: " + UMIDs[i] + " at pos: " + slotsInt[i]);
+            umids[i] = UMIDs[i];
+            pos[i] = i;
+            Debug.Log("team member: " + UMIDs[i] + " at pos: " + pos[i]);
         }
 
-        networking.LockTeam(asInt, slotsInt);
+        networking.LockTeam(umids, pos);
     }
 
     public void LockTeam()
