@@ -22,8 +22,6 @@ public class AreaManager : MonoBehaviour
     private GameManager manager;
     private SoundManager soundManager;
 
-    private Transform spawn;
-
     public Text areaText;
 
     private void Awake()

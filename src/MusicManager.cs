@@ -219,11 +219,8 @@ public class MusicManager : MonoBehaviour
         mscSource.clip = xpBarSound;
         mscSource.Play();
 
-        float timeGone = 0f;
-
         while (xpGain)
         {
-            timeGone += Time.deltaTime;
             // Pitch rises by 0.005 per frame up to maxXPPitch. For example, 40 frames take it
             // from 1.0 to 1.2.
             mscSource.pitch = System.Math.Min(mscSource.pitch + 0.005f, maxXPPitch);

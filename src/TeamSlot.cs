@@ -59,8 +59,8 @@ public class TeamSlot : MonoBehaviour, IDropHandler
                 TeamDragHandler.draggedItem.transform.SetParent(transform);
                 Debug.Log("dragged: " + umid + " into slot: " + slotPos);
 
-                item.gameObject.transform.position = TeamDragHandler.draggedItem.gameObject.GetComponent<TeamDragHandler>().startPosition;
-                item.gameObject.transform.SetParent(TeamDragHandler.draggedItem.gameObject.GetComponent<TeamDragHandler>().startParentPosition);
+                item.transform.position = TeamDragHandler.draggedItem.GetComponent<TeamDragHandler>().startPosition;
+                item.transform.SetParent(TeamDragHandler.draggedItem.GetComponent<TeamDragHandler>().startParentPosition);
 
             }
             catch (System.Exception)

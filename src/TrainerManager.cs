@@ -38,7 +38,7 @@ public class TrainerManager : MonoBehaviour
     {
         // The local player's trainer is skipped. Hex addresses may differ in letter case, so both
         // sides are lowercased.
-        if ((manager.ethAddress).ToLower() == (trainerData.Owner).ToLower())
+        if (manager.ethAddress.ToLower() == trainerData.Owner.ToLower())
         {
             return;
         }

@@ -87,7 +87,6 @@ public class XPBar : MonoBehaviour
                     // The XP past the old maximum carries over into the new level.
                     newVal -= maxXP;
                     counter = newVal;
-                    XP = 0;
                     maxXP = maxXP * 1.5f;
                     multiplier = maxWidth / maxXP;
                     XP = newVal;
