@@ -14,10 +14,10 @@ public class Action
     public string icon;
     public string actionName;
     /// <summary>
-    /// Indexed by action type modulo its length; the eight colours wrap, so type 7 would reuse the
+    /// Indexed by action type modulo its length; the eight colours wrap, so type 8 would reuse the
     /// first.
     /// </summary>
-    private Color[] colorPallet = { new Color(252f/255f, 92f/255f, 101f/255f),
+    private Color[] colorPalette = { new Color(252f/255f, 92f/255f, 101f/255f),
         new Color(253f / 255f, 150f / 255f, 68f / 255f),
         new Color(254f / 255f, 211f / 255f, 48f / 255f),
         new Color(43f / 255f, 203f / 255f, 186f / 255f),
@@ -83,7 +83,7 @@ public class Action
     {
         actionName = ((ActionType)type).ToString();
         actionType = (ActionType)type;
-        labelColor = colorPallet[type % colorPallet.Length];
+        labelColor = colorPalette[type % colorPalette.Length];
         icon = abilityIcons[type % abilityIcons.Length];
         spriteSheet = new List<Sprite>();
     }
